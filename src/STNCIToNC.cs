@@ -78,8 +78,8 @@ namespace BelvoLio
             if (rtn == 0)
             {
                 // The program is named after the NCI file without its extension and placed in the
-                // folder read from the configuration, e.g. "part1.nci" becomes cfg + "\part1.nc".
-                ncFileName = cfg + "\\" + fileNameNoSuffix + ".nc";
+                // folder read from the configuration, e.g. "part1.nci" becomes Path.Combine(cfg, "part1.nc").
+                ncFileName = Path.Combine(cfg, fileNameNoSuffix + ".nc");
                 _nCI_File_Handle.headList = headList;
                 _nCI_File_Handle.tailList = tailList;
             }
@@ -88,6 +88,7 @@ namespace BelvoLio
                 return rtn;
             }
             //*************创建nc文件，将nci文件解析存储到list中***********
+            NCI_Content = new List<NCI_Node>();
             using (StreamReader sr = new StreamReader(NCIFileName, Encoding.Default))
             {
                 // Each NCI record spans two lines. With an odd line count the last ReadLine

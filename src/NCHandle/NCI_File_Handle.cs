@@ -1015,7 +1015,7 @@ namespace BelvoLio.NCHandle
             lineNumIndex = write_headdownZ_section(lineNum, lineNumIndex,contourIndex);
             lineNumIndex++;
             lineNumIndex = write_record_position_section(lineNum, lineNumIndex);
-         
+            lineNumIndex++;
             if (isFirstCutLoop)
             {
                 // The repeated isFirstCutLoop test is always true here; M49 is written for a first
