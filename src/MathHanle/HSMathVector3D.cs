@@ -601,30 +601,12 @@ namespace BelvoLio.MathHanle
         /// <param name="roll"></param>
         public void GetEulerAngles(out double yaw, out double pitch, out double roll)
         {
-            double distance = Math.Sqrt(x * x + y * y + z * z);
+            double distance = Math.Sqrt(x * x + y * y);
             // calculate yaw
             yaw = Math.Atan2(y, x);
             // calculate pitch
             pitch = Math.Atan2(z, distance);
             roll = 0.0f;
-
-
-            #region 
-            // The values computed above are overwritten here, so only these Acos-based results
-            // reach the caller.
-            HSMathVector3D vX = new HSMathVector3D(this.x, this.y, 0);
-            // Angle between the vector and its XY projection, in [0, pi]; a zero vector or a
-            // vector along Z gives NaN from the zero divisor.
-            yaw = Math.Acos(this.DotProduct(vX) / (this.Magnitude * vX.Magnitude));
-
-            HSMathVector3D vY = new HSMathVector3D(0, this.y, 0);
-            // Angle between the XY projection and its Y part; it is NaN when x and y are both
-            // zero, or when y is zero.
-            pitch = Math.Acos(vX.DotProduct(vY) / (vX.Magnitude * vY.Magnitude));
-
-            // Roll is always zero because a single direction vector cannot define it.
-            roll = 0.0f;
-            #endregion 
 
         }
 

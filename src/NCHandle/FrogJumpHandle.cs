@@ -3,6 +3,7 @@ using BelvoLio.HSCustomClass;
 using BelvoLio.MathHanle;
 using BelvoLio.NCHandle;
 using System;
+using System.Globalization;
 
 namespace BelvoLio.NCHandle
 {
@@ -48,23 +49,23 @@ namespace BelvoLio.NCHandle
                     //先跳转到跳帧的最终角度，跳帧旋转只允许有角度跳转
                     lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
                     lineNumIndex += 1;
-                    fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000") + " F=P373" + "\r\n";
+                    fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000", CultureInfo.InvariantCulture) + " F=P373" + "\r\n";
                     fileHandle.Write();
 
                     lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
                     lineNumIndex += 1;
-                    fileHandle.content = "N" + lineNum.ToString() + " G0 X" + endPoint.X.ToString("0.000") + " Y" + endPoint.Y.ToString("0.000") + "\r\n";
+                    fileHandle.content = "N" + lineNum.ToString() + " G0 X" + endPoint.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + endPoint.Y.ToString("0.000", CultureInfo.InvariantCulture) + "\r\n";
                     fileHandle.Write();
                     break;
 
                 case 2:
                     {
-                        //旋转超过90度，整体移动大于280要跳转，否则会有干涉
-                        if (Math.Abs(frogEndAngle - frogStartAngle) > 90 || Math.Abs(endPoint.X - startPoint.X) > 280)
+                        //旋转达到或超过90度，整体移动大于280要跳转，否则会有干涉
+                        if (Math.Abs(frogEndAngle - frogStartAngle) >= 90 || Math.Abs(endPoint.X - startPoint.X) > 280)
                         {
                             RectFrogJumpOver90Degree();
                         }
-                        else if (Math.Abs(frogEndAngle - frogStartAngle) <= 90 && Math.Abs(frogEndAngle - frogStartAngle) >= 0.1)//小于90度的跳转方式
+                        else if (Math.Abs(frogEndAngle - frogStartAngle) < 90 && Math.Abs(frogEndAngle - frogStartAngle) >= 0.1)//小于90度的跳转方式
                         {
                             RectFrogJumpLess90Degree();
                         }
@@ -109,13 +110,13 @@ namespace BelvoLio.NCHandle
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
             // Z is lifted by the value of tubeDiameter, so the rotation clears the tube.
-            fileHandle.content = "N" + lineNum.ToString() + " G0 Z" + tubeDiameter.ToString("0.000") + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G0 Z" + tubeDiameter.ToString("0.000", CultureInfo.InvariantCulture) + "\r\n";
             fileHandle.Write();
 
             //再跳转到跳帧的最终角度，跳帧旋转只允许有角度跳转
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
-            fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000") + " F=P373" + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000", CultureInfo.InvariantCulture) + " F=P373" + "\r\n";
             fileHandle.Write();
         }
 
@@ -149,13 +150,13 @@ namespace BelvoLio.NCHandle
             //快速跳转到跳转的中间点
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
-            fileHandle.content = "N" + lineNum.ToString() + " G6 X" + jumpMidPointX.ToString("0.000") + " Y" + jumpMidPointY.ToString("0.000") + " Z" + jumpMidPointZ.ToString("0.000") + " A" + jumpMidAngle.ToString("0.000") + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G6 X" + jumpMidPointX.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + jumpMidPointY.ToString("0.000", CultureInfo.InvariantCulture) + " Z" + jumpMidPointZ.ToString("0.000", CultureInfo.InvariantCulture) + " A" + jumpMidAngle.ToString("0.000", CultureInfo.InvariantCulture) + "\r\n";
             fileHandle.Write();
 
             //快速跳转到跳转的终点
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
-            fileHandle.content = "N" + lineNum.ToString() + " G6 X" + endPoint.X.ToString("0.000") + " Y" + endPoint.Y.ToString("0.000") + " Z" + endPoint.Z.ToString("0.000") + " A" + frogEndAngle.ToString("0.000") + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G6 X" + endPoint.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + endPoint.Y.ToString("0.000", CultureInfo.InvariantCulture) + " Z" + endPoint.Z.ToString("0.000", CultureInfo.InvariantCulture) + " A" + frogEndAngle.ToString("0.000", CultureInfo.InvariantCulture) + "\r\n";
             fileHandle.Write();
 
             //恢复切割速度
@@ -177,12 +178,12 @@ namespace BelvoLio.NCHandle
             //再跳转到跳帧的最终角度，跳帧旋转只允许有角度跳转
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
-            fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000") + " F=P373" + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G1 A" + frogEndAngle.ToString("0.000", CultureInfo.InvariantCulture) + " F=P373" + "\r\n";
             fileHandle.Write();
 
             lineNum = inputNCLineNum + (lineNumIndex + 1) * 10;
             lineNumIndex += 1;
-            fileHandle.content = "N" + lineNum.ToString() + " G0 X" + endPoint.X.ToString("0.000") + " Y" + endPoint.Y.ToString("0.000") + "\r\n";
+            fileHandle.content = "N" + lineNum.ToString() + " G0 X" + endPoint.X.ToString("0.000", CultureInfo.InvariantCulture) + " Y" + endPoint.Y.ToString("0.000", CultureInfo.InvariantCulture) + "\r\n";
             fileHandle.Write();
 
         }

@@ -3,6 +3,7 @@ using BelvoLio.HSCustomClass;
 using BelvoLio.MathHanle;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -170,10 +171,8 @@ namespace BelvoLio.NCHandle
                 }
                 else if (nCI_Content[i].id == "17")
                 {
-                    // Width and height go through Convert.ToInt32, so a decimal text such as
-                    // "40.5" throws a FormatException.
-                    tubeWidth = Convert.ToInt32(srcs[1]);
-                    tubeHeight = Convert.ToInt32(srcs[2]);
+                    tubeWidth = Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture);
+                    tubeHeight = Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture);
                     // Half the rectangle diagonal plus 10 is used as the tube radius-like value; a
                     // 40 by 30 profile gives sqrt(1600 + 900) / 2 + 10 = 35.
                     tubeDiameter = Math.Sqrt(tubeHeight * tubeHeight + tubeWidth * tubeWidth) / 2 + 10.0; //get tubediameter from tubewidth and heigth
@@ -380,7 +379,7 @@ namespace BelvoLio.NCHandle
                 }
                 else if (nCI_Content[i].id == "11")
                 {
-                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[4]));
+                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture));
                     x = parse_decimal_digit_num(point1.X);
                     y = parse_decimal_digit_num(point1.Y);
                     z = parse_decimal_digit_num(point1.Z);
@@ -407,7 +406,7 @@ namespace BelvoLio.NCHandle
                 }
                 else if (nCI_Content[i].id == "10")
                 {
-                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[0]), Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]));
+                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[0], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture));
                     x = parse_decimal_digit_num(point1.X);
                     y = parse_decimal_digit_num(point1.Y);
                     z = parse_decimal_digit_num(point1.Z);
@@ -421,8 +420,8 @@ namespace BelvoLio.NCHandle
                 }
                 else if (nCI_Content[i].id == "12")
                 {
-                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[14]));
-                    point2 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4]), Convert.ToDouble(srcs[5]), Convert.ToDouble(srcs[6]), Convert.ToDouble(srcs[14]));
+                    point1 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    point2 = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[5], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[6], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
                     x = parse_decimal_digit_num(point1.X - point2.X);
                     y = parse_decimal_digit_num(point1.Y - point2.Y);
                     z = parse_decimal_digit_num(point1.Z - point2.Z);
@@ -552,13 +551,13 @@ namespace BelvoLio.NCHandle
                     activePartLoopID = Convert.ToInt32(srcs[83]);
                     // The unload delay is rounded to three decimals because it is printed with
                     // ToString in the G04 line.
-                    iUnloadDelay = Math.Round(Convert.ToDouble(srcs[77]), 3);
+                    iUnloadDelay = Math.Round(Convert.ToDouble(srcs[77], CultureInfo.InvariantCulture), 3);
                 }
                 else if (nci_single_loop_info.nCI_Nodes[i].id == "22")
                 {
                     // A "22" record holds the part length and part index; when a contour has none
                     // both stay 0.
-                    curPartLength = Convert.ToDouble(srcs[0]);
+                    curPartLength = Convert.ToDouble(srcs[0], CultureInfo.InvariantCulture);
                     partIndex = Convert.ToInt32(srcs[1]);
                 }
             }
@@ -607,8 +606,8 @@ namespace BelvoLio.NCHandle
 
                 if (child_Nci[0].id == "11")
                 {
-                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[4]));
-                    startChuckAngle = double.Parse(srcs[4]);
+                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture));
+                    startChuckAngle = double.Parse(srcs[4], CultureInfo.InvariantCulture);
                     endChuckAngle = startChuckAngle;
                     // A contour with a single move starts and ends at the same point and angle.
                     endPoint = startPoint;
@@ -617,9 +616,9 @@ namespace BelvoLio.NCHandle
                 {
                     // This call's result is discarded; only the second point of the arc record is
                     // used as the start.
-                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[14]));
-                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4]), Convert.ToDouble(srcs[5]), Convert.ToDouble(srcs[6]), Convert.ToDouble(srcs[14]));
-                    startChuckAngle = double.Parse(srcs[14]);
+                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[5], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[6], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    startChuckAngle = double.Parse(srcs[14], CultureInfo.InvariantCulture);
                     endChuckAngle = startChuckAngle;
                     endPoint = startPoint;
                 }
@@ -629,27 +628,27 @@ namespace BelvoLio.NCHandle
                 List<string> srcs = new List<string>(new Regex(@"[\s]+").Replace(child_Nci[0].value, " ").Split(' '));
                 if (child_Nci[0].id == "11")
                 {
-                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[4]));
-                    startChuckAngle = double.Parse(srcs[4]);
+                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture));
+                    startChuckAngle = double.Parse(srcs[4], CultureInfo.InvariantCulture);
                 }
                 else if (child_Nci[0].id == "12")
                 {
-                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[14]));
-                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4]), Convert.ToDouble(srcs[5]), Convert.ToDouble(srcs[6]), Convert.ToDouble(srcs[14]));
-                    startChuckAngle = double.Parse(srcs[14]);
+                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    startPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[5], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[6], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    startChuckAngle = double.Parse(srcs[14], CultureInfo.InvariantCulture);
                 }
                 srcs = new List<string>(new Regex(@"[\s]+").Replace(child_Nci[child_Nci.Count - 1].value, " ").Split(' '));
 
                 if (child_Nci[child_Nci.Count - 1].id == "11")
                 {
-                    endPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[4]));
-                    endChuckAngle = double.Parse(srcs[4]);
+                    endPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture));
+                    endChuckAngle = double.Parse(srcs[4], CultureInfo.InvariantCulture);
                 }
                 else if (child_Nci[child_Nci.Count - 1].id == "12")
                 {
-                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1]), Convert.ToDouble(srcs[2]), Convert.ToDouble(srcs[3]), Convert.ToDouble(srcs[14]));
-                    endPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4]), Convert.ToDouble(srcs[5]), Convert.ToDouble(srcs[6]), Convert.ToDouble(srcs[14]));
-                    endChuckAngle = double.Parse(srcs[14]);
+                    coordinate_transform_for_X_axis(Convert.ToDouble(srcs[1], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[2], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[3], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    endPoint = coordinate_transform_for_X_axis(Convert.ToDouble(srcs[4], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[5], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[6], CultureInfo.InvariantCulture), Convert.ToDouble(srcs[14], CultureInfo.InvariantCulture));
+                    endChuckAngle = double.Parse(srcs[14], CultureInfo.InvariantCulture);
                 }
             }
             frog_Jump_Node.curLoopStartPoint = startPoint;
@@ -708,7 +707,7 @@ namespace BelvoLio.NCHandle
                     if (list_loop_property[contourIndex - 1].iUnloadDelay > 0 && list_loop_property[contourIndex - 1].partIndex > 1)
                     {
                         iLineNum = lineNum + (lineNumIndex + 1) * 10;
-                        nc_contents = "N" + iLineNum.ToString() + " G04 F" + list_loop_property[contourIndex - 1].iUnloadDelay.ToString() + "\r\n";
+                        nc_contents = "N" + iLineNum.ToString() + " G04 F" + list_loop_property[contourIndex - 1].iUnloadDelay.ToString(CultureInfo.InvariantCulture) + "\r\n";
                         fileHandle.content = nc_contents;
                         fileHandle.Write();
                         lineNumIndex++;
@@ -1118,12 +1117,12 @@ namespace BelvoLio.NCHandle
 
         public String parse_decimal_digit_num(double dSrc)
         {
-            return dSrc.ToString("0.000");
+            return dSrc.ToString("0.000", CultureInfo.InvariantCulture);
         }
 
         public string parse_decimal_digit_num(string strSrc)
         {
-            return Convert.ToDouble(strSrc).ToString("0.000");
+            return Convert.ToDouble(strSrc, CultureInfo.InvariantCulture).ToString("0.000", CultureInfo.InvariantCulture);
         }
 
         public int write_nc_file_leadin_leadout(int lineNum, int lineNumIndex, string X, string Y, string Z, string A)
@@ -1348,7 +1347,6 @@ namespace BelvoLio.NCHandle
             }
             else
             {
-                // The reader is not disposed, so the configuration file stays open after return.
                 StreamReader sr = new StreamReader(CFGFileName, Encoding.Default);
                 while (!sr.EndOfStream)
                 {
@@ -1356,6 +1354,7 @@ namespace BelvoLio.NCHandle
                     if (line == null)
                     {
                         state = -1;
+                        sr.Close();
                         return state;
                     }
                     // Empty lines are dropped before section indices are found, so blank lines do
@@ -1365,6 +1364,7 @@ namespace BelvoLio.NCHandle
                         lines.Add(line);
                     }
                 }
+                sr.Close();
 
                 HEAD_INDEX = lines.IndexOf("HEAD");
                 TAIL_INDEX = lines.IndexOf("TAIL");
