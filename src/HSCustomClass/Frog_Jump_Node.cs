@@ -9,7 +9,7 @@ namespace BelvoLio.HSCustomClass
     {
         private int _loopIndex;
 
-        public Frog_Jump_Node(BelvoLio.MathHanle.HSMathVector3D curLoopStartPoint, double curLoopStartChuckAngle, BelvoLio.MathHanle.HSMathVector3D curLoopEndPoint, double curLoopEndChuckAngle, int loopIndex)
+        public Frog_Jump_Node(HSMathVector3D curLoopStartPoint, double curLoopStartChuckAngle, HSMathVector3D curLoopEndPoint, double curLoopEndChuckAngle, int loopIndex)
         {
             // Points are stored by reference; later changes to the passed vectors show up here
             // too.
@@ -21,8 +21,8 @@ namespace BelvoLio.HSCustomClass
         }
 
 
-        BelvoLio.MathHanle.HSMathVector3D _curLoopStartPoint;
-        public BelvoLio.MathHanle.HSMathVector3D curLoopStartPoint
+        HSMathVector3D _curLoopStartPoint;
+        public HSMathVector3D curLoopStartPoint
         {
             get { return _curLoopStartPoint; }
             set { _curLoopStartPoint = value; }
@@ -35,8 +35,8 @@ namespace BelvoLio.HSCustomClass
             set { _curLoopStartChuckAngle = value; }
         }
 
-        BelvoLio.MathHanle.HSMathVector3D _curLoopEndPoint;
-        public BelvoLio.MathHanle.HSMathVector3D curLoopEndPoint
+        HSMathVector3D _curLoopEndPoint;
+        public HSMathVector3D curLoopEndPoint
         {
             get { return _curLoopEndPoint; }
             set { _curLoopEndPoint = value; }
