@@ -22,14 +22,12 @@ namespace BelvoLio.HSCustomClass
         /// The third and fourth parameters are in a different order from the fields they set, so
         /// check the argument order at call sites.
         /// </summary>
-        public LOOP_PROPERTY(bool isFlyCutOn, bool isNoPierce, bool _isLoopAdjacentToCommonLineCut, bool isCommonLineCut, double curPartLength, double iUnloadDelay, int activePartLoopID, int prePartSequenceID, int partIndex, int curloopIndex)
+        public LOOP_PROPERTY(bool isFlyCutOn, bool isNoPierce, bool isLoopAdjacentToCommonLineCut, bool isCommonLineCut, double curPartLength, double iUnloadDelay, int activePartLoopID, int prePartSequenceID, int partIndex, int curloopIndex)
         {
             _isFlyCutOn = isFlyCutOn;
             _isNoPierce = isNoPierce;
             _isCommonLineCut = isCommonLineCut;
-            // "this." is needed here because the parameter has the same name as the field and
-            // hides it.
-            this._isLoopAdjacentToCommonLineCut = _isLoopAdjacentToCommonLineCut;
+            _isLoopAdjacentToCommonLineCut = isLoopAdjacentToCommonLineCut;
             _curPartLength = curPartLength;
             _partIndex = partIndex;
             _curloopIndex = curloopIndex;
