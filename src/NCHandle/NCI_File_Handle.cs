@@ -219,11 +219,7 @@ namespace BelvoLio.NCHandle
 
             for(int i = 0; i < nCI_Loop_Nodes.Count; i++)
             {
-                // This initial value is replaced by parse_loop_info on the next line; only the
-                // returned property is stored.
-                LOOP_PROPERTY loop_property = new LOOP_PROPERTY(false, false, false, false, 0, 0, 0, -9999, 0, 0);
-
-                loop_property = parse_loop_info(nCI_Loop_Nodes[i]);
+                LOOP_PROPERTY loop_property = parse_loop_info(nCI_Loop_Nodes[i]);
 
                 list_loop_property.Add(loop_property);
             }
@@ -233,15 +229,11 @@ namespace BelvoLio.NCHandle
 
         public List<Frog_Jump_Node> get_all_loop_line_arc_nc_codes(List<NCI_Loop_Node> nCI_Loop_Nodes)
         {
-            HSMathVector3D junkPoint = new HSMathVector3D(0, 0, 0);
             List<Frog_Jump_Node> frog_Jump_Nodes = new List<Frog_Jump_Node>();
             for (int i = 0; i < nCI_Loop_Nodes.Count; i++)
             {
-                // The node built here is replaced by parse_loop_line_arc_nc_code; list position i
-                // matches contour index i + 1, which parse_nc_file relies on.
-                Frog_Jump_Node frog_Jump_Node = new Frog_Jump_Node(junkPoint, 0, junkPoint, 0,0);
-
-                frog_Jump_Node = parse_loop_line_arc_nc_code(nCI_Loop_Nodes[i]);
+                // List position i matches contour index i + 1, which parse_nc_file relies on.
+                Frog_Jump_Node frog_Jump_Node = parse_loop_line_arc_nc_code(nCI_Loop_Nodes[i]);
 
                 frog_Jump_Nodes.Add(frog_Jump_Node);
             }
